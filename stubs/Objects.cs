@@ -290,10 +290,17 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start where due, every Update, then coroutines and a requested scene load.
+        /// One frame: a scene load requested in the last frame, Start where due, every Update, then
+        /// coroutines.
         /// </summary>
         public static void Step(float deltaTime, IEnumerable<KeyCode> keysDown, IEnumerable<KeyCode> keysUp)
         {
+            string pendingScene = SceneManager.pendingScene;
+            SceneManager.pendingScene = null;
+            if (pendingScene != null)
+            {
+                Load(pendingScene);
+            }
             frame++;
             Time.Advance(deltaTime);
             Input.keysDown = new HashSet<KeyCode>(keysDown);
@@ -315,13 +322,6 @@ namespace UnityEngine
                 {
                     Resume(routine);
                 }
-            }
-
-            string pendingScene = SceneManager.pendingScene;
-            SceneManager.pendingScene = null;
-            if (pendingScene != null)
-            {
-                Load(pendingScene);
             }
         }
 
@@ -379,7 +379,7 @@ namespace UnityEngine.SceneManagement
         public static void Register(string sceneName, Action build) => scenes[sceneName] = build;
 
         /// <summary>
-        /// The load happens at the end of the current frame.
+        /// The load happens once the current frame ends, before the next one.
         /// </summary>
         public static void LoadScene(string sceneName) => pendingScene = sceneName;
     }
