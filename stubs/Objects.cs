@@ -52,10 +52,6 @@ namespace UnityEngine
             {
                 var componentCopy = (Component)component.MemberwiseClone();
                 componentCopy.gameObject = copy;
-                if (componentCopy is MonoBehaviour behaviour)
-                {
-                    behaviour.awoken = behaviour.started = behaviour.enabledCalled = false;
-                }
                 copies[component] = componentCopy;
                 copy.components.Add(componentCopy);
             }
