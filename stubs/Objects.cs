@@ -42,6 +42,21 @@ namespace UnityEngine
             return (T)copies[original];
         }
 
+        /// <summary>
+        /// Removes the object and its children from the scene; they update no more.
+        /// </summary>
+        public static void Destroy(Object target)
+        {
+            var gameObject = (GameObject)target;
+            gameObject.transform.SetParent(null);
+            foreach (Transform child in gameObject.transform.children.ToList())
+            {
+                Destroy(child.gameObject);
+            }
+            Engine.objects.Remove(gameObject);
+            Engine.StopCoroutines(gameObject);
+        }
+
         private static void Copy(GameObject source, Transform parent, Dictionary<Object, Object> copies)
         {
             var copy = (GameObject)source.MemberwiseClone();

@@ -106,6 +106,8 @@ namespace Transmission.Tests
             Assert.Equal(new Vector3(0f, 5f), projectile.position);
             Assert.Equal(Owner.Red, Grid.GetTileAt(new GridPos(1, 5)).ownedBy);
             Assert.Equal(11, Count(Owner.Red));
+            Program.Play(" 100");
+            Assert.Null(GameObject.Find("Red Projectile"));
 
             Fire(200);
             Assert.Equal(14, Count(Owner.Red));

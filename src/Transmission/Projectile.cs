@@ -5,7 +5,7 @@ namespace Transmission
 {
     /// <summary>
     /// Flies from the launcher's HQ to the target tile, claims tiles once on arrival, then hides
-    /// itself.
+    /// itself until it is destroyed three seconds later.
     /// </summary>
     public class Projectile : MonoBehaviour
     {
@@ -80,6 +80,7 @@ namespace Transmission
         private IEnumerator DelayedDestroyCoroutine()
         {
             yield return new WaitForSeconds(3f);
+            Destroy(gameObject);
         }
 
         private void ApplyActionToTargetTile()
