@@ -23,8 +23,7 @@ namespace Transmission
         /// </summary>
         public GameTile GetTileAt(GridPos pos)
         {
-            GameTile t = tiles[pos.col, pos.row];
-            return t;
+            return tiles[pos.col, pos.row];
         }
 
         /// <summary>
