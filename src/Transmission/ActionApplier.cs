@@ -67,30 +67,30 @@ namespace Transmission
             ICollection<GridPos> changedSet = new HashSet<GridPos>();
 
             // Breadth-first search out from the tile, applying the ownership change
-            Queue<ApplyStackElem> applyStack = new Queue<ApplyStackElem>();
-            applyStack.Enqueue(new ApplyStackElem(startPos, range));
-            while (applyStack.Count > 0)
+            Queue<ApplyQueueElem> applyQueue = new Queue<ApplyQueueElem>();
+            applyQueue.Enqueue(new ApplyQueueElem(startPos, range));
+            while (applyQueue.Count > 0)
             {
-                ApplyStackElem stackElem = applyStack.Dequeue();
-                GridPos currPos = stackElem.gridPos;
+                ApplyQueueElem queueElem = applyQueue.Dequeue();
+                GridPos currPos = queueElem.gridPos;
 
                 // Duplicates are skipped here rather than when enqueuing, so a tile may sit in the
                 // queue several times but is applied once.
                 if (!changedSet.Contains(currPos))
                 {
-                    int currRange = stackElem.range;
+                    int currRange = queueElem.range;
 
                     // Change ownership on curr tile
                     _tileGrid.GetTileAt(currPos).ownedBy = changeToOwner;
                     changedSet.Add(currPos);
 
-                    // Push neighbours onto stack
+                    // Push neighbours onto queue
                     if (currRange > 0)
                     {
                         int nextRange = currRange - 1;
                         foreach (GridPos neighbourPos in _tileGrid.AdjacentTilesForPos(currPos))
                         {
-                            applyStack.Enqueue(new ApplyStackElem(neighbourPos, nextRange));
+                            applyQueue.Enqueue(new ApplyQueueElem(neighbourPos, nextRange));
                         }
                     }
                 }
@@ -143,9 +143,9 @@ namespace Transmission
             get { return _actionInfo.strength; }
         }
 
-        private struct ApplyStackElem
+        private struct ApplyQueueElem
         {
-            public ApplyStackElem(GridPos gridPos, int range)
+            public ApplyQueueElem(GridPos gridPos, int range)
             {
                 this.gridPos = gridPos;
                 this.range = range;
