@@ -23,11 +23,11 @@ namespace Transmission
         [SerializeField]
         private GameInfo _gameInfo = null;
 
+        private float _targetAlpha = 0f;
         /// <summary>
         /// Setting true activates the object and freezes game time; setting false only fades it,
         /// and Update deactivates it once alpha hits 0.
         /// </summary>
-        private float _targetAlpha = 0f;
         public bool isShown
         {
             get { return _isShown; }
